@@ -4,7 +4,7 @@ using UnityEngine;
 [System.Serializable]
 public enum AttackMode
 {
-    Shot,
+    Normal,
     Beam,
     Wave
 }
