@@ -94,7 +94,9 @@ public static class NetworkReaderExtensions
 	public static string ReadString(this NetworkReader reader)
 	{
 		int n = reader.ReadPackedInt32();
-		reader.Position += Math.Max(n, 0);
-		return n < 0 ? null : Encoding.UTF8.GetString(reader.bytes, reader.Position - n, n);
+		if (n < 0)
+			return null;
+		reader.Position += n;
+		return Encoding.UTF8.GetString(reader.bytes, reader.Position - n, n);
 	}
 }
