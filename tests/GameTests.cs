@@ -65,9 +65,15 @@ public class GameTests
 		Input.mousePosition = new Vector3(500, 300);
 		Run();
 		Assert.Equal(-90, body.rotation, 3);
+		Input.mousePosition = new Vector3(400, 400);
+		Run();
+		Assert.Equal(0, body.rotation, 3);
 		Input.axes["Vertical"] = -1;
 		Run();
 		Assert.Equal((-180, 360), (Mathf.Round(body.rotation), data.nameTagText.transform.position.y));
+		Input.axes["Horizontal"] = 1;
+		Run();
+		Assert.Equal(-135, body.rotation, 3);
 	}
 
 	[Fact]

@@ -26,7 +26,7 @@ public class PlayerMovement : NetworkBehaviour
         if (hasAuthority && isLocalPlayer)
         {
 
-            if (Input.GetAxis("Mouse X") + Input.GetAxis("Mouse Y") != 0)
+            if (Input.GetAxis("Mouse X") != 0 || Input.GetAxis("Mouse Y") != 0)
             {
                 //Converting Waypoint to direction point to the point
                 Vector3 diference = Input.mousePosition;
@@ -40,7 +40,7 @@ public class PlayerMovement : NetworkBehaviour
                 //Rotate rigidbody to point
                 rig.rotation = angle - 90f;
             }
-            else if (Mathf.Abs(Input.GetAxis("Horizontal") + Input.GetAxis("Vertical"))!=0)
+            else if (Mathf.Abs(Input.GetAxis("Horizontal")) + Mathf.Abs(Input.GetAxis("Vertical"))!=0)
             {
                 Debug.Log("Horizontal:"+Input.GetAxis("Horizontal")+"           Vertical:"+Input.GetAxis("Vertical"));
                 float angle = Mathf.Atan2(Input.GetAxis("Vertical"), Input.GetAxis("Horizontal")) * Mathf.Rad2Deg;
