@@ -40,7 +40,7 @@ public class PlayerMovement : NetworkBehaviour
                 //Rotate rigidbody to point
                 rig.rotation = angle - 90f;
             }
-            else if (Mathf.Abs(Input.GetAxis("Horizontal")) + Mathf.Abs(Input.GetAxis("Vertical"))!=0)
+            else if (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0)
             {
                 Debug.Log("Horizontal:"+Input.GetAxis("Horizontal")+"           Vertical:"+Input.GetAxis("Vertical"));
                 float angle = Mathf.Atan2(Input.GetAxis("Vertical"), Input.GetAxis("Horizontal")) * Mathf.Rad2Deg;
