@@ -1,20 +1,16 @@
 using System.IO;
-using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using Mirror;
 using UnityEngine;
 
 namespace Mirror
 {
-    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class GeneratedNetworkCode
     {
         // Write
         public static void _WriteArrayString_None(NetworkWriter writer, string[] value)
         {
             if (value == null) { NetworkWriterExtensions.WritePackedInt32(writer, -1); return; }
-            int num = value.Length;
-            NetworkWriterExtensions.WritePackedInt32(writer, num);
+            NetworkWriterExtensions.WritePackedInt32(writer, value.Length);
             for (int i = 0; i < value.Length; i++)
             {
                 NetworkWriterExtensions.WriteString(writer, value[i]);
@@ -23,8 +19,7 @@ namespace Mirror
         public static void _WriteArrayInt32_None(NetworkWriter writer, int[] value)
         {
             if (value == null) { NetworkWriterExtensions.WritePackedInt32(writer, -1); return; }
-            int num = value.Length;
-            NetworkWriterExtensions.WritePackedInt32(writer, num);
+            NetworkWriterExtensions.WritePackedInt32(writer, value.Length);
             for (int i = 0; i < value.Length; i++)
             {
                 NetworkWriterExtensions.WritePackedInt32(writer, value[i]);
