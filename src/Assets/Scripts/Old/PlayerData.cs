@@ -115,7 +115,7 @@ public class PlayerData : NetworkBehaviour
     nameTagText.color = color;
     nameTagText.text = Name;
     healthBarImg.color = color;
-    healthBarTransform.localScale = new Vector2((float)HP/(float)MaxHP,1);
+    healthBarTransform.localScale = new Vector2((float)HP/MaxHP,1);
 
     if (!hasAuthority || !isLocalPlayer)
          return;
