@@ -124,21 +124,21 @@ public class PlayerData : NetworkBehaviour
    }
 
    [Command]
-   public void CmdUpdateColorUI(Color c,int HPpercent,string n)
+   public void CmdUpdateColorUI(Color c,int hp,string n)
    {
-      HP = HPpercent;
+      HP = hp;
       color = c;
       Name = n;
-      RpcUpdateColorUI(c,HPpercent,n);   
+      RpcUpdateColorUI(c,hp,n);   
    }
 
    [ClientRpc]
-   public void RpcUpdateColorUI(Color c,int HPpercent,string n)
+   public void RpcUpdateColorUI(Color c,int hp,string n)
    {
       if (hasAuthority && isLocalPlayer)
          return;
 
-      HP = HPpercent;
+      HP = hp;
       color = c;
       Name = n;  
    }
