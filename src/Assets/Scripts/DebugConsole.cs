@@ -60,7 +60,7 @@ public class DebugConsole : MonoBehaviour
          {
              try
              {
-            dat.Damage(dat.HP,new Vector2(0,0),"_________________");
+            dat.Damage(dat.HP,Vector2.zero,"_________________");
             feedback += "Kill Erfolgreich";
              }
              catch
@@ -74,7 +74,7 @@ public class DebugConsole : MonoBehaviour
          {
              try
              {
-            dat.Damage(-dat.HP,new Vector2(0,0),"_________________");
+            dat.Damage(-dat.HP,Vector2.zero,"_________________");
             feedback += "Heilen Erfolgreich";
              }
              catch
